@@ -23,11 +23,13 @@ public class EveryplayHelper : MonoBehaviour
 
     public void StartRecording()
     {
-
+        Everyplay.StartRecording();
     }
     public void StopRecording(int point)
     {
-  
+        Everyplay.SetMetadata("score", point);
+        Everyplay.StopRecording();
+        haveVideo = true;
     }
 
     private void OnApplicationQuit()

@@ -176,13 +176,16 @@ public class GameManager : MonoBehaviour
     }
     
     #region _GooglePlayner
+    private static string LeaderBoardId = "YOUR_LEADERBOARD_ID";
+
     public static void SubmitToLeaderBoard(int score)
     {
+        Social.ReportScore(score, LeaderBoardId, HandleSubmit);
     }
 
     public static bool checkLeaderBoard()
     {
-        return false;
+        return Social.localUser.authenticated;
     }
  
     private static void HandleSubmit(bool success)

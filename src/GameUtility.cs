@@ -156,6 +156,7 @@ public class GameUtility : MonoBehaviour
 
     void Start()
     {
+        Social.localUser.Authenticate(HandleAuthenticated);
         getConfig();
         // The 1 s delay gives getConfig's reply a chance to set ShowExitAD and ShowBanner. If the
         // reply is later, the defaults decide.
