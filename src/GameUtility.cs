@@ -403,6 +403,9 @@ public class GameUtility : MonoBehaviour
             return ;
         string adUnitId = GoogleAdId_GP;
 
+        // The shown interstitial is released before a new one takes its place.
+        if (interstitial != null)
+            interstitial.Destroy();
         // Initialize an InterstitialAd.
         interstitial = new InterstitialAd(adUnitId);
 

@@ -46,6 +46,11 @@ namespace GoogleMobileAds.Api
             loaded = false;
             Console.WriteLine("Ad: interstitial shown");
         }
+        public void Destroy()
+        {
+            loaded = false;
+            Console.WriteLine("Ad: interstitial destroyed");
+        }
     }
 
     public class BannerView
