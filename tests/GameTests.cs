@@ -47,7 +47,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_LaunchFetchesConfigSignsInAndRequestsAds()
+    public void LaunchFetchesConfigSignsInAndRequestsAds()
     {
         Program.Launch(false);
         Assert.Equal("Google Play", Umeng.Analytics.channelId);
@@ -61,7 +61,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_ConfigFetchFailureKeepsDefaults()
+    public void ConfigFetchFailureKeepsDefaults()
     {
         string empty = Path.GetTempFileName();
         File.WriteAllText(empty, "{}");
@@ -74,7 +74,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J2_IntroOffMobileFirstTouchStarts()
+    public void IntroOffMobileFirstTouchStarts()
     {
         Program.Launch(false);
         Run("wait 0.1", "button");
@@ -87,7 +87,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J2_IntroByLanguageAndPlatform()
+    public void IntroByLanguageAndPlatform()
     {
         Environment.SetEnvironmentVariable("LANG", "zh_TW.UTF-8");
         Program.Launch(true);
@@ -99,7 +99,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J3_StartFadesIntroOutAndGameIn()
+    public void StartFadesIntroOutAndGameIn()
     {
         Program.Launch(false);
         Run("wait 0.1", "touch 100 100", "wait 0.5");
@@ -111,7 +111,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J4_EarnPointSweepsInItsColour()
+    public void EarnPointSweepsInItsColour()
     {
         Program.Launch(false);
         Run("wait 0.1");
@@ -129,7 +129,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J4_SweepsStaggerAndStack()
+    public void SweepsStaggerAndStack()
     {
         Program.Launch(false);
         Run("wait 0.1", "earn 0 0", "earn 1 1", "wait 0.05");
@@ -141,7 +141,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_LosePointRevealsNewColourAtOnce()
+    public void LosePointRevealsNewColourAtOnce()
     {
         Program.Launch(false);
         Run("wait 0.1");
@@ -155,7 +155,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J6_GameOverKeepsScoreReportsItAndReloads()
+    public void GameOverKeepsScoreReportsItAndReloads()
     {
         Program.Launch(false);
         Run("wait 0.1", "earn 0 0", "earn 0 0", "gameover");
@@ -178,7 +178,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_InterstitialRule()
+    public void InterstitialRule()
     {
         Program.Launch(false);
         Run("wait 1.1");
@@ -199,7 +199,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J8_HideBannerHidesAndDestroysIt()
+    public void HideBannerHidesAndDestroysIt()
     {
         Program.Launch(false);
         Run("wait 1.1", "hidebanner");
@@ -208,7 +208,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_CloudPlayerRecord()
+    public void CloudPlayerRecord()
     {
         Program.Launch(false);
         Run("wait 0.1");
@@ -230,7 +230,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J10_LeaderboardCheckFollowsSignIn()
+    public void LeaderboardCheckFollowsSignIn()
     {
         Program.Launch(false);
         Assert.False(GameManager.checkLeaderBoard());
@@ -239,7 +239,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J11_BackKeyQuitsAfterHalfASecond()
+    public void BackKeyQuitsAfterHalfASecond()
     {
         Program.Launch(false);
         Run("back");
@@ -249,7 +249,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J12_CameraShowsTheGivenWidth()
+    public void CameraShowsTheGivenWidth()
     {
         Program.Launch(false);
         Run("fit 12");
@@ -257,7 +257,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J13_ColourHelpersWorkInHSB()
+    public void ColourHelpersWorkInHSB()
     {
         Assert.Equal("RGBA(1.000, 0.000, 1.000, 1.000)", new Color(1, 0, 0).Slerp(new Color(0, 0, 1), 0.5f).ToString());
         Assert.Equal("RGBA(0.375, 0.750, 0.375, 1.000)", new Color(0.5f, 0.5f, 0.5f).Slerp(new Color(0, 1, 0), 0.5f).ToString());
@@ -272,7 +272,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J14_ReplayFlagKeptUntilQuit()
+    public void ReplayFlagKeptUntilQuit()
     {
         Program.Launch(false);
         Run("record", "stoprecord 7");
