@@ -28,9 +28,6 @@ public class BackgroundAnim : MonoBehaviour
     }
 	public void Init(Color c, Vector2 pos)
 	{  
-        Camera camera = Camera.main;
-        float cameraHeight = camera.orthographicSize * 2;
-        float cameraWidth = cameraHeight * camera.aspect;
         Reset();
 		transform.position=new Vector3(pos.x,pos.y,10);
         sr.enabled = true;

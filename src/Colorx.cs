@@ -24,7 +24,7 @@ public static class Colorx
 		HSBColor newc = HSBColor.FromColor(c);
 		// The int overloads divide by 360, so 180 gives 0.5. The float overloads take 0..1
 		// directly.
-		newc.h = ((float)hue0to360)/360f;
+		newc.h = hue0to360/360f;
 		thisColor = HSBColor.ToColor(newc);
 	}
 
@@ -39,7 +39,7 @@ public static class Colorx
 	{
 		HSBColor newc = HSBColor.FromColor(thisColor);
 		// Saturation also scales by 360 here, so 360 means full saturation.
-		newc.s = ((float)saturation0to360)/360f;
+		newc.s = saturation0to360/360f;
 		thisColor = HSBColor.ToColor(newc);
 	}
 
@@ -53,7 +53,7 @@ public static class Colorx
 	public static void B (this Color c, int brightness0to360, ref Color thisColor) 
 	{
 		HSBColor newc = HSBColor.FromColor(thisColor);
-		newc.b = ((float)brightness0to360)/360f;
+		newc.b = brightness0to360/360f;
 		thisColor = HSBColor.ToColor(newc);
 	}
 

@@ -24,9 +24,8 @@ public class GameManager : MonoBehaviour
         {
             m_point = value;
             pointText.text = value.ToString();
-            float ft = (float)value * 1f;
             // Game speed follows the score. At point 150 timeScale is 1.5, and at 300 it is 2.
-            Time.timeScale = 1 + ft / 300;
+            Time.timeScale = 1 + value / 300f;
         }
     }
     public Button buttonStart;

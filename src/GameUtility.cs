@@ -186,10 +186,9 @@ public class GameUtility : MonoBehaviour
                 print("查询失败, 失败原因为： " + exception.Message);
                 return;
             }
-            BmobConfig configRes = resp;
-            GameUtility.ShowExitAD = configRes.ShowAD.Get();
-            GameUtility.ShowBanner = configRes.ShowBanner.Get();
-            GameUtility.ShowAdInterval = configRes.ShowInterval.Get();
+            GameUtility.ShowExitAD = resp.ShowAD.Get();
+            GameUtility.ShowBanner = resp.ShowBanner.Get();
+            GameUtility.ShowAdInterval = resp.ShowInterval.Get();
         }
         )
         );
@@ -222,9 +221,8 @@ public class GameUtility : MonoBehaviour
                 PlayerName = objcet.playerName;
                 PlayerDeviceName= objcet.playerDeviceName;
                 PlayerDeviceType= objcet.playerDeviceType;
-                int ht = objcet.score.Get();
                 // The cloud score overwrites the local last score.
-                Util.SetLastScore(ht);
+                Util.SetLastScore(objcet.score.Get());
                 print("获取的对象为： " + objcet.ToString());
             }
         }
@@ -320,8 +318,7 @@ public class GameUtility : MonoBehaviour
                         print("查询失败, 失败原因为： " + exception.Message);
                         return;
                     }
-                    BmobPlayerData result = resp;
-                    print("获取的对象为： " + result.ToString());
+                    print("获取的对象为： " + resp.ToString());
                 }
            )
            );
