@@ -215,15 +215,15 @@ public class GameUtility : MonoBehaviour
                 CreatePlayerData();
             }
             // If several rows match, the last one's values are kept.
-            foreach (BmobPlayerData objcet in results)
+            foreach (BmobPlayerData playerData in results)
             {
-                TableObjectID =objcet.objectId;
-                PlayerName = objcet.playerName;
-                PlayerDeviceName= objcet.playerDeviceName;
-                PlayerDeviceType= objcet.playerDeviceType;
+                TableObjectID =playerData.objectId;
+                PlayerName = playerData.playerName;
+                PlayerDeviceName= playerData.playerDeviceName;
+                PlayerDeviceType= playerData.playerDeviceType;
                 // The cloud score overwrites the local last score.
-                Util.SetLastScore(objcet.score.Get());
-                print("获取的对象为： " + objcet.ToString());
+                Util.SetLastScore(playerData.score.Get());
+                print("获取的对象为： " + playerData.ToString());
             }
         }
         )
